@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
+using NoticeScribe;
 
 internal static class NoticeSummary
 {
@@ -14,7 +15,7 @@ internal static class NoticeSummary
 
     // Activity notices ask whether a person should come. The conclusion leads with the
     // what/when/where answer, then explains a check-in only when the source has one.
-    private const string FieldLabels = @"(?:活动(?:名称|时间|地点)|讲座(?:名称|时间|地点)|名称|时间|地点|场地|主题|承办|内容|要求|签到(?:时间)?|报名(?:链接|入口|地址|方式))\s*[：:]";
+    private const string FieldLabels = @"(?:活动(?:名称|时间|地点)|讲座(?:名称|时间|地点)|名称|时间|地点|场地|主题|承办|内容|要求|签到(?:时间)?|报名(?:链接|入口|地址|方式)|" + Credit + @")\s*[：:]";
     private const string Credit = @"二课(?:分|学分|积分)|第二课堂(?:分|学分|积分)";
     private const string ActivityTemplateCue = @"(?:活动|讲座)(?:名称|时间|地点|的通知|通知)|(?:举办|举行|开展|开设).{1,55}(?:活动|讲座)|签到|报名链接|二课分|讲座单";
 
