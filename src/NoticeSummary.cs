@@ -280,7 +280,7 @@ internal static class NoticeSummary
         var text = Regex.Replace(sentence, @"[、，,；;：:\s]+$", "");
         // Truncation counts text elements rather than UTF-16 units, so surrogate pairs and
         // combining marks are never split; a bare URL is left whole.
-        if (text.Length > 180 && !Regex.IsMatch(text, @"^https?://\S+$", RegexOptions.IgnoreCase)) return string.Concat(StringInfo.GetTextElementEnumerator(text).AsSequence().Take(176)) + "…";
+        if (new StringInfo(text).LengthInTextElements > 180 && !Regex.IsMatch(text, @"^https?://\S+$", RegexOptions.IgnoreCase)) return string.Concat(StringInfo.GetTextElementEnumerator(text).AsSequence().Take(176)) + "…";
         // A missing sentence end is added as "。" for text with CJK ideographs and as "."
         // otherwise; a trailing URL gets no mark.
         return Regex.IsMatch(text, @"[。！？.!?…]$|https?://\S+$", RegexOptions.IgnoreCase) ? text : text + (Regex.IsMatch(text, @"\p{IsCJKUnifiedIdeographs}") ? "。" : ".");

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 public class NoticeSummaryTests
@@ -40,6 +41,13 @@ public class NoticeSummaryTests
     {
         string notice = "请同学们于周五前填写问卷：https://example.com/q\n链接：https://example.com/q";
         Assert.Equal(Lines("请同学们于周五前填写问卷。", "链接：", "https://example.com/q"), NoticeSummary.Summarize(notice));
+    }
+
+    [Fact]
+    public void LongSentenceOfSurrogatePairsIsNotCut()
+    {
+        string sentence = "请于明天上午8点到操场集合" + string.Concat(Enumerable.Repeat("🎉", 90));
+        Assert.Equal(sentence + "。", NoticeSummary.Summarize(sentence));
     }
 
     [Theory]
