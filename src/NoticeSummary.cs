@@ -198,11 +198,11 @@ internal static class NoticeSummary
     {
         var part = source.Split(new[] { '，', ',', '。', '；', ';', '！', '？', '!', '?', '\n' }).FirstOrDefault(item => Regex.IsMatch(item, Credit)) ?? "";
         // A negated credit always wins, even when a number is present, e.g. "不加1二课分".
-        if (Regex.IsMatch(part, @"(?:不(?:可|能|会|再)?|无)(?:加|计入|获得|提供)?\s*(?:[\d.]+\s*)?(?:二课(?:分|学分|积分)|第二课堂(?:分|学分|积分))")) return "不加二课分";
+        if (Regex.IsMatch(part, @"(?:不(?:可|能|会|再)?|无)(?:加|计入|获得|提供)?\s*(?:[\d.]+\s*)?(?:" + Credit + @")")) return "不加二课分";
         // Undecided credit is left out rather than guessed.
         if (Regex.IsMatch(part, "是否|待定|待确认")) return "";
-        var score = Regex.Match(part, @"([0-9]+(?:\.[0-9]+)?)\s*(?:个)?\s*(?:二课(?:分|学分|积分)|第二课堂(?:分|学分|积分))|(?:二课(?:分|学分|积分)|第二课堂(?:分|学分|积分))\s*[：:]?\s*([0-9]+(?:\.[0-9]+)?)\s*分?");
-        if (!score.Success && !Regex.IsMatch(part, @"(?:可|能|有|加|获|提供|奖励|计入|发放).{0,8}(?:二课(?:分|学分|积分)|第二课堂(?:分|学分|积分))")) return "";
+        var score = Regex.Match(part, @"([0-9]+(?:\.[0-9]+)?)\s*(?:个)?\s*(?:" + Credit + @")|(?:" + Credit + @")\s*[：:]?\s*([0-9]+(?:\.[0-9]+)?)\s*分?");
+        if (!score.Success && !Regex.IsMatch(part, @"(?:可|能|有|加|获|提供|奖励|计入|发放).{0,8}(?:" + Credit + @")")) return "";
         // With no number but a granting verb, the result reads "可加二课分".
         return "可加" + (score.Groups[1].Success ? score.Groups[1].Value : score.Groups[2].Value) + "二课分";
     }
