@@ -79,9 +79,9 @@ internal static class NoticeSummary
         // An empty rewrite means nothing is left for students, so the summary is empty even when
         // links exist.
         if (audienceWording != null) { body = audienceWording.Text; if (body.Length == 0) return ""; }
-                // Extract the event's essential attributes first (“讲座名称：……”). Use its
+        // Extract the event's essential attributes first (“讲座名称：……”). Use its
         // readable intro clause, while optional closing guidance is summarized separately.
-        string activity = Regex.IsMatch((addressedToMonitor ? body : source), ActivityTemplateCue) ? SummarizeActivity(body) : null;
+        string activity = Regex.IsMatch(addressedToMonitor ? body : source, ActivityTemplateCue) ? SummarizeActivity(body) : null;
         string baseSummary = activity ?? SummarizeGeneral(body, 3, addressedToMonitor);
         if (audienceWording != null && baseSummary.Length > 0) {
             // Surface the instruction of a third-person directive in addition to its access point.
@@ -133,10 +133,10 @@ internal static class NoticeSummary
             ?? Regex.Match(timingSentence, @"在\s*([^，。；;]+?)\s*(?:举行|举办|开展|开讲|开始)").Groups[1].Value;
         // A space separates the parts only when the date ends in a digit, e.g. "6-10" + "15:30"
         // gives "6-10 15:30", while "6月10日" + "15:30" gives "6月10日15:30".
-        var when2 = string.Join(Regex.IsMatch(date, @"\d$") ? " " : "", new[] { date, time }.Where(HasText));
+        var dateAndTime = string.Join(Regex.IsMatch(date, @"\d$") ? " " : "", new[] { date, time }.Where(HasText));
         // A name alone is not enough to make an activity summary.
-        if (when2.Length == 0 && venue.Length == 0) return null;
-        return string.Join("，", new[] { name, when2 + venue, ReadCheckIn(lines), ReadCredit(source), ReadStamp(source) }.Where(HasText));
+        if (dateAndTime.Length == 0 && venue.Length == 0) return null;
+        return string.Join("，", new[] { name, dateAndTime + venue, ReadCheckIn(lines), ReadCredit(source), ReadStamp(source) }.Where(HasText));
     }
 
     private static string ReadField(string[] lines, string labels)
@@ -163,12 +163,11 @@ internal static class NoticeSummary
         string name = ReadField(lines, @"活动名称|讲座名称|活动名|讲座题目|名称");
         if (name == null) name = lines.FirstOrDefault(line => Regex.IsMatch(line, @"关于.{1,90}通知[：:]?$"))
             ?? lines.FirstOrDefault(line => Regex.IsMatch(line, @"活动|讲座|论坛|课程|讲堂|课堂|分享会|比赛|工作坊") && !Regex.IsMatch(line, @"[:：。；]|^(?:请|本次|参加|报名|可|不)")) ?? "";
-        var cleaned = name;
-        cleaned = Regex.Split(cleaned, @"[｜|]")[0];
-        cleaned = Regex.Replace(cleaned, @"^关于\s*(?:(?:举办|举行|开展|开设|组织|参加)\s*)?", "");
-        cleaned = Regex.Replace(cleaned, @"(?:的)?通知[：:]?$", "");
-        cleaned = Regex.Replace(cleaned, @"\s*第\s*[零〇一二三四五六七八九十百\d]+\s*期(?:\s*活动)?\s*(?:的)?$", "");
-        return Regex.Replace(cleaned, @"^[“”「」『』""\s]+|[“”「」『』""\s]+$", "").Trim();
+        name = Regex.Split(name, @"[｜|]")[0];
+        name = Regex.Replace(name, @"^关于\s*(?:(?:举办|举行|开展|开设|组织|参加)\s*)?", "");
+        name = Regex.Replace(name, @"(?:的)?通知[：:]?$", "");
+        name = Regex.Replace(name, @"\s*第\s*[零〇一二三四五六七八九十百\d]+\s*期(?:\s*活动)?\s*(?:的)?$", "");
+        return Regex.Replace(name, @"^[“”「」『』""\s]+|[“”「」『』""\s]+$", "").Trim();
     }
     private static string ClockText(Match clock, bool usePoint)
     {
@@ -187,9 +186,9 @@ internal static class NoticeSummary
     {
         var check = Regex.Match(ReadField(lines, @"签到时间|签到") ?? "", Clock);
         if (check.Success) return ClockText(check, false) + "签到";
-        foreach (var inlineText in lines) {
-            var inline = Regex.Match(inlineText, "(" + Clock + @")\s*(?:开始)?签到");
-            if (!inline.Success) inline = Regex.Match(inlineText, @"签到(?:时间)?\s*(?:[：:]|从|为|于)?\s*(" + Clock + @")");
+        foreach (var line in lines) {
+            var inline = Regex.Match(line, "(" + Clock + @")\s*(?:开始)?签到");
+            if (!inline.Success) inline = Regex.Match(line, @"签到(?:时间)?\s*(?:[：:]|从|为|于)?\s*(" + Clock + @")");
             if (inline.Success) return ClockText(Regex.Match(inline.Groups[1].Value, Clock), false) + "签到";
         }
         return "";

@@ -96,8 +96,7 @@ namespace NoticeScribe
                 if (handoff.Success)
                 {
                     // Once any hand-off such as "转发到班群" is seen, directed stays true for the rest
-                    // of the message. Later clauses then escape the staff-only filters on 94 and
-                    // 95.
+                    // of the message. Later clauses then escape the staff-only filters below.
                     directed = true;
                     clause = clause.Substring(handoff.Length).Trim(' ', '“', '”', '「', '」');
                     monitorActor = false;
@@ -131,8 +130,7 @@ namespace NoticeScribe
                 clause = Regex.Replace(clause, @"^"+Students+@"[ \t]*[，,：:]", "");
                 if (Regex.IsMatch(clause, @"^(?:务必|不要|不得|记得|须|需要)")) clause = "请大家" + clause;
                 if (handoff.Success && !studentActor && Regex.IsMatch(clause, @"^(?:(?:按|在|于|明天|明早|明晚|今天|今晚|本周|下周|提前|于|积极|踊跃|按时|及时).{0,30}?)?(?:到|集合|填|交|把|提交|参加|报名|签到|穿|带|完成|发给|扫描|领取)")) clause = "请大家" + clause;
-                bool instruction = Regex.IsMatch(clause, @"^请|(?:交给|发给|提交给)我|不要|不得|务必");
-                instruction = instruction || studentActor;
+                bool instruction = Regex.IsMatch(clause, @"^请|(?:交给|发给|提交给)我|不要|不得|务必") || studentActor;
                 Add(messages, instructions, clause, instruction);
             }
             // Text keeps repeated lines, while Instructions drops exact duplicates.
